@@ -342,8 +342,8 @@ namespace MinionLib.Tests
             var c2 = new NColor().R(128).G(0).B(255).A(1);
             var c3 = new NColor().R(255).G(0).B(170).A(1);
             var c4 = new NColor().R(255).G(0).B(170).A(1);
-            var c5 = new NColor().R(255).G(0).B(170).A(0.65);
-            var c6 = new NColor().R(255).G(0).B(170).A(0.65);
+            var c5 = new NColor().R(255).G(0).B(170).A(0.6);
+            var c6 = new NColor().R(255).G(0).B(170).A(0.6);
 
             //Act
             var test1 = Xcompare("rgba(128,128,128,.5)", c1);
