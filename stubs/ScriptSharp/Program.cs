@@ -123,7 +123,7 @@ internal sealed class Writer(CSharpCompilation compilation)
         ReturnStatementSyntax r => "return" + (r.Expression == null ? "" : " " + Expr(r.Expression)) + ";\n",
         ThrowStatementSyntax t => $"throw {Expr(t.Expression)};\n",
         TryStatementSyntax t when t.Catches.Count == 1 && t.Finally == null =>
-            $"try {Block(t.Block)} catch ({t.Catches[0].Declaration?.Identifier.Text ?? "e"}) {Block(t.Catches[0].Block)}\n",
+            $"try {Block(t.Block)} catch ({(t.Catches[0].Declaration?.Identifier.Text is { Length: > 0 } name ? name : "e")}) {Block(t.Catches[0].Block)}\n",
         _ => throw Unsupported(s),
     };
 

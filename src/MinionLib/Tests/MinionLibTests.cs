@@ -443,6 +443,76 @@ namespace MinionLib.Tests
 
         internal void TestDeleteMinionsEdit()
         {
+            // Arrange: a tree of five with ids of its own, the grandchild (t3e) renamed first, beside
+            // the canvases that the earlier tests leave on the page.
+            var count = Minion.Count;
+            var data = (MinionData)Json.Parse(TestMinionString);
+            MinionEditVerifier.NewTestData(data.minions["TestChildId101"], new[] { "TestChildId101", "t3e" });
+            var m1 = new MinionEdit();
+            m1.HostElement = _fx;
+            m1.SetData(MinionEditVerifier.NewTestData(data, new[] { "t3a", "t3b", "t3c", "t3d" })).Paint();
+
+            // Act
+            Minion.GetMinionById("t3c").DeleteMinion(true);
+            Minion.GetMinionById("t3b").DeleteMinion(false);
+
+            // Assert
+            Assert.IsTrue(jQuery.Select("#t3c, #t3e").Length == 0 && Minion.GetMinionById("t3e") == null, "t3c and its child have left the page and Minion.All");
+            Assert.IsTrue(!Type.HasField(m1.Data.minions, "t3c"), "t3c is gone from the parent's data");
+            Assert.IsTrue(jQuery.Select("#t3b").Length == 0 && Type.HasField(m1.Data.minions, "t3b"), "t3b has left the page and stays in the data");
+            Assert.IsTrue(Minion.Count == count + 2, String.Format("Minion count is {0} and should be {1}", Minion.Count, count + 2));
+
+            // Act
+            m1.DeleteMinion(true);
+
+            // Assert
+            Assert.IsTrue(jQuery.Select("#t3a").Length == 0 && Minion.Count == count, String.Format("Minion count is {0} and should be {1}", Minion.Count, count));
+        }
+
+        /// <summary>
+        /// A package stored through FileBlobBase's store step reads back through its retrieval step,
+        /// both being the overrides that the static constructor installs.
+        /// </summary>
+        internal void TestStorePackage()
+        {
+            // Arrange
+            var pm = new StoreParams();
+            pm.partitionKey = "pg/gigs/test";
+            pm.rowKey = Formulas.NewId;
+            pm.content = "{\"id\": \"t4a\"}";
+            var awp = new Await();
+
+            // Act
+            FileBlobBase.OutPkgStringAw(awp, pm);
+            FileBlobBase.RetrieveBlobStringAw(awp, pm.partitionKey, pm.rowKey, null);
+
+            // Assert
+            Assert.IsTrue((string)awp.Result == pm.content, String.Format("The package reads back as {0}", awp.Result));
+        }
+
+        /// <summary>
+        /// NewTestData refuses an id that cannot go into a "#" selector, and gives the children beyond
+        /// the supplied ids new ids in place of their old keys.
+        /// </summary>
+        internal void TestNewTestDataIds()
+        {
+            var thrown = false;
+            try
+            {
+                MinionEditVerifier.NewTestData((MinionData)Json.Parse(TestMinionString), new[] { "t5a", "t5 b" });
+            }
+            catch (Exception)
+            {
+                thrown = true;
+            }
+            Assert.IsTrue(thrown, "An id with a space throws");
+
+            var data = MinionEditVerifier.NewTestData((MinionData)Json.Parse(TestMinionString), new[] { "t5a", "t5b" });
+            Assert.IsTrue(data.minions.Count == 3, String.Format("{0} children and should be 3", data.minions.Count));
+            foreach (var pair in data.minions)
+            {
+                Assert.IsTrue(pair.Value.id == pair.Key && pair.Key.IndexOf("TestChildId") < 0, String.Format("{0} has a new id", pair.Key));
+            }
         }
 
         public void EvoStoreBlobStringAw(Dictionary data)
