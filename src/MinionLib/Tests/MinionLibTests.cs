@@ -513,6 +513,10 @@ namespace MinionLib.Tests
             {
                 Assert.IsTrue(pair.Value.id == pair.Key && pair.Key.IndexOf("TestChildId") < 0, String.Format("{0} has a new id", pair.Key));
             }
+
+            // Renaming again with the same ids keeps the child whose new id is its old key.
+            MinionEditVerifier.NewTestData(data, new[] { "t5a", "t5b" });
+            Assert.IsTrue(data.minions.Count == 3 && Type.HasField(data.minions, "t5b"), String.Format("{0} children after renaming again and should be 3", data.minions.Count));
         }
 
         public void EvoStoreBlobStringAw(Dictionary data)

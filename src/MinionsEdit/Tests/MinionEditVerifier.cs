@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Serialization;
 using System.Testing;
 using MinionsEdit.Classes;
@@ -58,6 +59,7 @@ namespace MinionsEdit.Tests
             var len = ids.Length;
             var inc = 1;
             var keys = md.minions.Keys;
+            var renamed = new Dictionary<string, MinionData>();
             md.id = len > 0 ? ids[0] : Formulas.NewId;
             foreach (var pair in md.minions)
             {
@@ -68,15 +70,19 @@ namespace MinionsEdit.Tests
 
                 var keyOld = pair.Key;
                 var keyNew = inc >= len ? Formulas.NewId : ids[inc];
-                md.minions[keyNew] = md.minions[keyOld];
-                md.minions[keyNew].id = keyNew;
+                renamed[keyNew] = md.minions[keyOld];
+                renamed[keyNew].id = keyNew;
                 inc++;
             }
-            // Old keys are removed only after the loop, so each entry stays readable while it is
-            // copied to its new key.
+            // Old keys are removed only after the loop, and the renamed entries are put back after
+            // that, so no entry is overwritten or deleted when a new id equals an old key.
             foreach (var key in keys)
             {
                 Type.DeleteField(md.minions, key);
+            }
+            foreach (var pair in renamed)
+            {
+                md.minions[pair.Key] = pair.Value;
             }
             return md;
         }
