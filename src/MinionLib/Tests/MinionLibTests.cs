@@ -367,7 +367,7 @@ namespace MinionLib.Tests
             // Four ids rename the top minion (t1a) and its three direct children (t1b to t1d). The
             // grandchild keeps its original id.
             var test = MinionEditVerifier.NewTestData((MinionData)Json.Parse(TestMinionString), new[] { "t1a", "t1b", "t1c", "t1d" });
-            var m1 = (MinionEdit)((MinionEdit)new MinionEdit().SetData(test)).Paint();
+            var m1 = (MinionEdit)new MinionEdit().SetData(test).Paint();
             var m1Id = m1.Id;
 
             // Assert
@@ -410,7 +410,7 @@ namespace MinionLib.Tests
             var test = MinionEditVerifier.NewTestData((MinionData)Json.Parse(TestMinionString), new[] { "t2a", "t2b", "t2c", "t2d" });
             
             // Act
-            var m1 = ((MiCanvasEdit)new MiCanvasEdit().BecomeCanvas(testCanvas).SetHost(_fx).SetDb("pg/gigs/test", "curator").SetData(test)).Paint();
+            var m1 = new MiCanvasEdit().BecomeCanvas(testCanvas).SetHost(_fx).SetDb("pg/gigs/test", "curator").SetData(test).Paint();
             // Walks the whole tree recursively, checking every descendant as well as the canvas.
             MinionEditVerifier.Verify(m1.Id);
 

@@ -25,7 +25,7 @@ namespace MinionsEdit.Tests
             Assert.IsTrue(me1.Element.Is(":visible"), String.Format("{0} is visible", id));
             // The element's "Gig" data must be the same instance as the registered minion, not
             // just an equal copy.
-            Assert.IsTrue(de1.GetDataValue("Gig") == (object)me1, String.Format("{0} is in the element data", id));
+            Assert.IsTrue(de1.GetDataValue("Gig") == me1, String.Format("{0} is in the element data", id));
             Assert.IsTrue(me1.HostElement != null, String.Format("{0} has a host element", id));
             Assert.IsTrue(me1.TheCanvas != null, String.Format("{0} has canvas data", id));
             Assert.IsTrue(me1.TopMinion != null, String.Format("{0} has a top minion", id));
